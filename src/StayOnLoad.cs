@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class StayOnLoad : MonoBehaviour {
+    void Start() {
+        DontDestroyOnLoad(this.gameObject);
+    }
+    void Update() {
+
+    }
+}

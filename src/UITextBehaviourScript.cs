@@ -1,0 +1,29 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class UITextBehaviourScript : MonoBehaviour {
+	Text valueText;
+
+	float _value;
+	public float value
+	{
+		get
+		{
+			return _value;
+		}
+		
+		set
+		{
+			_value = value;
+			setText(value);
+		}
+	}
+	
+	void setText(float v){
+		// The child "Value" is looked up on every set; the property must not be set before that
+		// child exists.
+		Transform text = transform.FindChild("Value");
+        valueText = text.GetComponent<Text>();
+        valueText.text = v.ToString();
+	}
+}
