@@ -257,8 +257,8 @@ public class GameManager : MonoBehaviour {
 		} else {
 			if(!socketObjS.connection) {
 				socketObjS.Connect(false);
-				LoadLevel(SCENE_REGISTER);
 			} 
+			LoadLevel(SCENE_REGISTER);
 		}
 	}
 

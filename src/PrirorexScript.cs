@@ -15,10 +15,10 @@ public class PrirorexScript : MonoBehaviour
     void Update()
     {
 
-        offset = Time.deltaTime * scrollSpeed;
+        offset += Time.deltaTime * scrollSpeed;
 
-        // Offset is only written while x stays under 0.5; e.g. deltaTime 0.02 × speed 0.5 gives
-        // 0.01.
+        // Offset grows by one frame's step while x stays under 0.5; e.g. deltaTime 0.02 × speed 0.5
+        // adds 0.01.
         if (rend.material.GetTextureOffset(textureName).x < 0.5f)
         {
             rend.material.SetTextureOffset(textureName, new Vector2(offset, 0));

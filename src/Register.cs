@@ -28,13 +28,11 @@ public class Register : MonoBehaviour {
 
     public void OnSubmit(string value)
     {
-        // Empty names are never sent; the register flag is never set here, so every click with a
-        // name sends again.
+        // Empty names are never sent; once a request went out, further clicks send nothing.
         if (!register && value.Length >= 1){
-            // Socket.Register's result is not acted on here; nothing changes in this screen after
-            // submitting.
             if (_socket.Register (value)) {
                 //register command
+                register = true;
             }
         }
     }
