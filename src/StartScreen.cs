@@ -35,6 +35,7 @@ public class StartScreen : MonoBehaviour {
 		onlineButton.onClick.AddListener (() => gameManagerS.StartMultiplayer ());
 		helpButton.onClick.AddListener (() => gameManagerS.StartHelp ());
 		highscoreButton.onClick.AddListener (() => gameManagerS.StartHighScore ());
+		addFriendButton.onClick.AddListener (() => gameManagerS.StartAddFriend ());
 
 		//Check if loggedin if so enable highscore button
 		if (!gameManagerS.checkLoginData ()) {
