@@ -17,7 +17,8 @@ using Xunit;
 /// <summary>Starts the game from scene 0 as the example does, with the server stand-in in-process.</summary>
 public class Harness : IDisposable {
 	public GameServer Server;
-	public readonly StringWriter ServerLog = new StringWriter();
+	readonly StringWriter serverLog = new StringWriter();
+	readonly TextWriter serverWriter;
 	public readonly StringWriter Out = new StringWriter();
 	readonly TextWriter console = Console.Out;
 	readonly string prefs = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".json");
@@ -27,7 +28,8 @@ public class Harness : IDisposable {
 		PlayerPrefs.FilePath = prefs;
 		Socket.CONNECTION_IP = "127.0.0.1";
 		if (server) {
-			Server = new GameServer(0, TextWriter.Synchronized(ServerLog), numbers ?? new[] { 5 });
+			serverWriter = TextWriter.Synchronized(serverLog);
+			Server = new GameServer(0, serverWriter, numbers ?? new[] { 5 });
 			Server.Start();
 			Socket.CONNECTION_PORT = Server.Port;
 		} else {
@@ -79,7 +81,12 @@ public class Harness : IDisposable {
 
 	public string Text(string path) { return GameObject.Find(path).GetComponent<Text>().text; }
 
-	public int Count(string message) { return ServerLog.ToString().Split('\n').Count(l => l.StartsWith("got  " + message + " ")); }
+	//Messages of that name the server got
+	public int Count(string message) {
+		string log;
+		lock (serverWriter) log = serverLog.ToString();
+		return log.Split('\n').Count(l => l.StartsWith("got  " + message + " "));
+	}
 
 	/// <summary>From the start screen: online, a name, submit, into the game.</summary>
 	public void Register(string name = "Alice") {
@@ -145,7 +152,9 @@ public class Rival {
 		return user;
 	}
 
+	/// <summary>Sends a board that makes this player the leader, and waits for the server's word.</summary>
 	public void Board(int currentNumber, string digits) {
 		Send("board", new { playerKey = PlayerKey, currentNumber, numbers = digits.Select(c => c - '0') });
+		Expect("winner");
 	}
 }

@@ -1,0 +1,138 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>The rules, branches and error paths that the jobs rest on.</summary>
+public class RuleTests {
+	static GridItemObject Slot(string name) { return GameObject.Find(name).GetComponent<GridItemObject>(); }
+
+	[Theory]
+	[InlineData("pause")]
+	[InlineData("timeout")]
+	[InlineData("forceDisconnect")]
+	public void LeavesTheGameForTheStartScreen(string how) {
+		using (var h = new Harness()) {
+			h.Register();
+			if (how == "pause") {
+				h.Do("pause");
+				Assert.False(h.Socket.connection);
+				h.Do("resume");
+			} else if (how == "timeout") {
+				h.Frames((int)(GameManager.TIMEOUT_MAX_TIME / 0.02f) - 10);
+				Assert.Equal(GameManager.SCENE_MULTIPLAYER, h.Scene);
+			} else {
+				new Rival(h.Server.Port).Send("logIn", new { userId = PlayerPrefs.GetString("userId"), userKey = PlayerPrefs.GetString("userKey") });
+			}
+			h.Until(() => h.Scene == GameManager.SCENE_STARTSCREEN);
+		}
+	}
+
+	[Fact]
+	public void RetriesNoConnectionErrorOutsideAGame() {
+		using (var h = new Harness(server: false)) {
+			h.Do("click Online");
+			h.Frames(500);
+			Assert.Equal(GameManager.SCENE_REGISTER, h.Scene);
+			Assert.Equal(0, h.Socket.connectAttempts);
+		}
+	}
+
+	[Theory]
+	[InlineData("5500000000000000", 1)]
+	[InlineData("5000500000000000", 1)]
+	[InlineData("1000020000300004", 1)]
+	[InlineData("0001002003004000", 1)]
+	[InlineData("5600000000000000", 0)]
+	[InlineData("1234341243212143", 10)]
+	public void CountsTheLinesOfTen(string board, int tens) {
+		using (var h = new Harness()) {
+			h.Register();
+			for (int i = 0; i < 16; i++) Slot("Slot" + i).setTile(board[i] - '0', null);
+			Assert.Equal(tens, GameObject.Find("GridObject").GetComponent<GridObjectBehaviourScript>().calculateGridScores(false));
+		}
+	}
+
+	[Fact]
+	public void AwardsABonusForAnExactRisingTargetOncePerNumber() {
+		using (var h = new Harness()) {
+			h.Register();
+			GameController controller = h.Controller;
+			int[] maximums = { 1, 1, 2 };
+			System.Func<int> bonus = () => int.Parse(h.Text("ScoreBoard/Panel/Panel/Bonus").Split('>', '<')[2]);
+			for (int number = 1; number <= 3; number++) {
+				controller.OnNewNumbers(new NumberModel { gameId = 1, currentNumber = number, numbers = new int[number], maximums = maximums.Take(number).ToArray() });
+				if (number == 1) {
+					controller.updateScore(0);
+					Assert.Equal(0, bonus());
+				}
+				controller.updateScore(1);
+				controller.updateScore(1);
+				Assert.Equal(1, bonus());
+			}
+			controller.updateScore(3);
+			Assert.Equal(1, bonus());
+			controller.updateScore(2);
+			Assert.Equal(3, bonus());
+			Assert.Equal("33", h.Text("Score/Value"));
+		}
+	}
+
+	[Fact]
+	public void DropsOnAFreeSlotSwapsAndSendsADisplacedTileToRest() {
+		using (var h = new Harness(new[] { 1, 2, 3, 4 })) {
+			h.Register();
+			h.Next(4);
+			h.Do("drag Tile-3 Slot0");
+			Assert.Equal(4, Slot("Slot0").value);
+			h.Do("drag Tile-2 Slot1");
+			h.Do("drag Tile-3 Slot1");
+			Assert.Equal(new[] { 3, 4 }, new[] { Slot("Slot0").value, Slot("Slot1").value });
+			h.Do("drag Tile-1 Slot0");
+			Assert.Equal(2, Slot("Slot0").value);
+			Assert.Equal(3, Slot("Rest0").value);
+			Assert.Equal(Slot("Rest0").tilePosition.x, GameObject.Find("Tile-2").transform.position.x);
+
+			foreach (string rest in new[] { "Rest1", "Rest2", "Rest3" }) Slot(rest).setTile(9, GameObject.Find("Tile-2"));
+			h.Do("drag Tile-0 Slot0");
+			Assert.Equal(2, Slot("Slot0").value);
+			Assert.Equal(GameObject.Find("Spawn").transform.position.y, GameObject.Find("Tile-0").transform.position.y);
+		}
+	}
+
+	[Fact]
+	public void SpawnsNoTileTwiceForARepeatedPush() {
+		using (var h = new Harness(new[] { 5 })) {
+			h.Register();
+			h.Next(2);
+			h.Controller.OnNewNumbers(new NumberModel { gameId = 1, currentNumber = 2, numbers = new[] { 5, 5 }, maximums = new[] { 0, 1 } });
+			h.Frames(1);
+			Assert.Equal(2, GameObject.FindGameObjectsWithTag("Tile").Length);
+		}
+	}
+
+	[Fact]
+	public void StepsARoundsTime() {
+		using (var h = new Harness(new[] { 5 })) {
+			h.Register();
+			h.Next();
+			h.Do("drag Tile-0 Slot0");
+			GameObject endScreen = h.Controller.endScreen;
+			endScreen.SetActive(true);
+			h.GM.ForceSetGameTime(17);
+			h.Frames(2);
+			h.Controller.dragAndDrop.inputEnabled = false;
+			h.GM.ForceSetGameTime(18);
+			h.Frames(2);
+			Assert.Equal(0, Slot("Slot0").value);
+			Assert.False(h.Controller.dragAndDrop.inputEnabled);
+			h.Frames(510);
+			Assert.Equal(0, h.GM.gameTime);
+			Assert.True(endScreen.activeSelf);
+			h.Frames(500);
+			Assert.Equal(1, h.GM.gameTime);
+			Assert.False(endScreen.activeSelf);
+			Assert.True(h.Controller.dragAndDrop.inputEnabled);
+		}
+	}
+}
