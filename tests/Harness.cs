@@ -64,7 +64,7 @@ public class Harness : IDisposable {
 		for (int i = 0; i < maxFrames; i++) {
 			if (condition()) return;
 			Player.Step(0.02f);
-			if (i % 5 == 0) Thread.Sleep(1);
+			Thread.Sleep(1);
 		}
 		Assert.Fail("condition not reached; output:\n" + Out);
 	}
@@ -88,13 +88,13 @@ public class Harness : IDisposable {
 		return log.Split('\n').Count(l => l.StartsWith("got  " + message + " "));
 	}
 
-	/// <summary>From the start screen: online, a name, submit, into the game.</summary>
+	/// <summary>From the start screen: online, a name, submit, into the game, waiting for a round.</summary>
 	public void Register(string name = "Alice") {
 		Do("click Online");
 		Until(() => Socket.connection);
 		Do("type Name " + name);
 		Do("click Submit");
-		Until(() => Scene == GameManager.SCENE_MULTIPLAYER && Socket.loggedIn);
+		Until(() => Scene == GameManager.SCENE_MULTIPLAYER && Socket.loggedIn && GM.waitingForGame);
 		Settle();
 	}
 

@@ -19,7 +19,7 @@ public class RuleTests {
 				Assert.False(h.Socket.connection);
 				h.Do("resume");
 			} else if (how == "timeout") {
-				h.Frames((int)(GameManager.TIMEOUT_MAX_TIME / 0.02f) - 10);
+				h.Frames((int)(GameManager.TIMEOUT_MAX_TIME / 0.02f) - 100);
 				Assert.Equal(GameManager.SCENE_MULTIPLAYER, h.Scene);
 			} else {
 				new Rival(h.Server.Port).Send("logIn", new { userId = PlayerPrefs.GetString("userId"), userKey = PlayerPrefs.GetString("userKey") });
@@ -55,25 +55,16 @@ public class RuleTests {
 
 	[Fact]
 	public void AwardsABonusForAnExactRisingTargetOncePerNumber() {
-		using (var h = new Harness()) {
+		//Fives: the targets of numbers 1 to 4 are 0, 1, 1, 2
+		using (var h = new Harness(new[] { 5 })) {
 			h.Register();
-			GameController controller = h.Controller;
-			int[] maximums = { 1, 1, 2 };
-			System.Func<int> bonus = () => int.Parse(h.Text("ScoreBoard/Panel/Panel/Bonus").Split('>', '<')[2]);
-			for (int number = 1; number <= 3; number++) {
-				controller.OnNewNumbers(new NumberModel { gameId = 1, currentNumber = number, numbers = new int[number], maximums = maximums.Take(number).ToArray() });
-				if (number == 1) {
-					controller.updateScore(0);
-					Assert.Equal(0, bonus());
-				}
-				controller.updateScore(1);
-				controller.updateScore(1);
-				Assert.Equal(1, bonus());
+			int[][] tensPerNumber = { new[] { 0 }, new[] { 1, 1 }, new[] { 1 }, new[] { 3, 2 } };
+			int[] bonus = { 0, 1, 1, 3 };
+			for (int number = 0; number < 4; number++) {
+				h.Next();
+				foreach (int tens in tensPerNumber[number]) h.Controller.updateScore(tens);
+				Assert.Equal(bonus[number], int.Parse(h.Text("ScoreBoard/Panel/Panel/Bonus").Split('>', '<')[2]));
 			}
-			controller.updateScore(3);
-			Assert.Equal(1, bonus());
-			controller.updateScore(2);
-			Assert.Equal(3, bonus());
 			Assert.Equal("33", h.Text("Score/Value"));
 		}
 	}

@@ -146,7 +146,7 @@ namespace UnityEngine {
     }
 
     public class Animator : Component {
-        public string state;
+        internal string state;
         public void Play(string stateName) { state = stateName; }
     }
 
