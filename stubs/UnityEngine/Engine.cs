@@ -146,8 +146,7 @@ namespace UnityEngine {
     }
 
     public class Animator : Component {
-        internal string state;
-        public void Play(string stateName) { state = stateName; }
+        public void Play(string stateName) { }
     }
 
     public class Camera : Component {
