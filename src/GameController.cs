@@ -259,7 +259,7 @@ public class GameController : MonoBehaviour {
 							Image tile = (Image)Instantiate(endScreenGridItem);
 							tile.color = Color.blue;
 							tile.transform.Find("Value").GetComponent<Text>().text = number.ToString();
-							tile.transform.SetParent(grid);
+							tile.transform.SetParent(grid, false);
 						}
 					}
 					break;

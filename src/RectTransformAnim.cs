@@ -24,8 +24,8 @@ public class RectTransformAnim : MonoBehaviour
     {
         if (rectTransform != null)
         {
-            // Moves left by scrollSpeed units every frame, not per second.
-            rectTransform.anchoredPosition -= new Vector2(scrollSpeed, 0);
+            // Moves left by scrollSpeed units a second.
+            rectTransform.anchoredPosition -= new Vector2(offset, 0);
             if(rectTransform.anchoredPosition.x <= resetPosition)
             {
                 Debug.Log(rectTransform.anchoredPosition.x);

@@ -266,7 +266,7 @@ public class TileBehaviourScript : MonoBehaviour {
         }
         else
         {
-            sTG.setTile(value, gameObject);
+            gridItemS.setTile(value, gameObject);
         }
 
         gridS.calculateGridScores(true);

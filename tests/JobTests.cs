@@ -92,10 +92,13 @@ public class JobTests {
 			rival.Register("Bob");
 			h.Next();
 			rival.Board(1, TEN_TENS);
+			h.Controller.endScreen.transform.position = new Vector3(540, 960, 0);
 			h.Next(15);
 			h.Until(() => GameObject.Find("Scores/2") != null);
 			Assert.Equal("max bonus 10", h.Text("UltimateBoard/Panel/Text"));
-			Assert.Equal(16, GameObject.Find("UltimateBoard/Panel/GridItemList").transform.childCount);
+			Transform cells = GameObject.Find("UltimateBoard/Panel/GridItemList").transform;
+			Assert.Equal(16, cells.childCount);
+			foreach (Transform cell in cells) Assert.Equal(new Vector3(0, 0, 0), cell.localPosition);
 			Assert.Equal("Bob", h.Text("Scores/2/NaamText"));
 			Assert.Equal("100", h.Text("Scores/2/TotalText"));
 			Assert.Equal(2 * 1080, GameObject.Find("EndScreen/Content").GetComponent<RectTransform>().sizeDelta.x);
@@ -219,6 +222,8 @@ public class JobTests {
 			Assert.NotEqual("Alice", PlayerPrefs.GetString("name"));
 			Assert.Equal("Alice", SecurePlayerPrefs.GetString("name"));
 			Assert.Equal(155, SecurePlayerPrefs.GetInt("best"));
+			Assert.Equal(0, SecurePlayerPrefs.GetInt("unsaved"));
+			Assert.Equal(0, SecurePlayerPrefs.GetFloat("unsaved"));
 		}
 	}
 
@@ -265,7 +270,7 @@ public class JobTests {
 		using (var h = new Harness(server: false)) {
 			var panel = new GameObject("Panel", typeof(RectTransform), typeof(RectTransformAnim)).GetComponent<RectTransformAnim>();
 			panel.rectTransform = panel.GetComponent<RectTransform>();
-			panel.scrollSpeed = 10;
+			panel.scrollSpeed = 500;
 			panel.resetPosition = -25;
 			panel.newStartPosition = 100;
 			h.Frames(2);

@@ -86,6 +86,14 @@ public class RuleTests {
 			h.Do("drag Tile-0 Slot0");
 			Assert.Equal(2, Slot("Slot0").value);
 			Assert.Equal(GameObject.Find("Spawn").transform.position.y, GameObject.Find("Tile-0").transform.position.y);
+
+			//Dropped on a slot whose tile is still moving there, a tile goes back and that slot keeps its tile
+			Player.Command("drag Tile-3 Slot0");
+			Player.Command("drag Tile-0 Slot1");
+			while (Player.Busy) Player.Step(0.01f);
+			h.Frames(10);
+			Assert.Equal(new[] { 4, 2 }, new[] { Slot("Slot0").value, Slot("Slot1").value });
+			Assert.Equal(GameObject.Find("Spawn").transform.position.y, GameObject.Find("Tile-0").transform.position.y, 4);
 		}
 	}
 

@@ -70,12 +70,12 @@ namespace UnityEncryptionMethodes {
 
     public static float GetFloat(string key) {
         string outFloatValue = PlayerPrefs.GetString(key);
-        return float.Parse(EncryptionMethodes.DecryptString(outFloatValue));
+        return outFloatValue == "" ? 0 : float.Parse(EncryptionMethodes.DecryptString(outFloatValue));
     }
 
     public static int GetInt(string key) {
         string outIntValueStriungNEncryptedSIR = PlayerPrefs.GetString(key);
-        return int.Parse(EncryptionMethodes.DecryptString(outIntValueStriungNEncryptedSIR));
+        return outIntValueStriungNEncryptedSIR == "" ? 0 : int.Parse(EncryptionMethodes.DecryptString(outIntValueStriungNEncryptedSIR));
     }
 
     public static string GetString(string key) {
