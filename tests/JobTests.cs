@@ -197,6 +197,8 @@ public class JobTests {
 			h.Until(() => h.Socket.connectAttempts == Socket.MAX_CONNECTION_ATTEMPTS);
 			h.Until(() => h.Scene == GameManager.SCENE_CONNECTION_ERROR);
 			Assert.Equal(0, h.Socket.connectAttempts);
+			h.Frames(200);
+			Assert.Equal(GameManager.SCENE_CONNECTION_ERROR, h.Scene);
 			h.Until(() => h.Scene == GameManager.SCENE_STARTSCREEN);
 		}
 	}
