@@ -40,7 +40,7 @@ public static class Scenes {
 		gameManager.sceneAnimation = image;
 		gameManager.sceneAnimationText = Get<Text>(image.gameObject, "Text", typeof(Text));
 		Add("Socket", null, typeof(Socket));
-		Add("Background", null, typeof(Renderer), typeof(Background), typeof(PrirorexScript));
+		Add("Background", null, typeof(Renderer), typeof(Background), typeof(TextureScrollScript));
 	}
 
 	static void RegisterScreen() {

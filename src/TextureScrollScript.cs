@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public class PrirorexScript : MonoBehaviour
+public class TextureScrollScript : MonoBehaviour
 {
     public Renderer rend;
     private float offset;
