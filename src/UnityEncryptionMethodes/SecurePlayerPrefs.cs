@@ -74,29 +74,25 @@ namespace UnityEncryptionMethodes {
     }
 
     public static int GetInt(string key) {
-        string outIntValueStriungNEncryptedSIR = PlayerPrefs.GetString(key);
-        return outIntValueStriungNEncryptedSIR == "" ? 0 : int.Parse(EncryptionMethodes.DecryptString(outIntValueStriungNEncryptedSIR));
+        string outIntValue = PlayerPrefs.GetString(key);
+        return outIntValue == "" ? 0 : int.Parse(EncryptionMethodes.DecryptString(outIntValue));
     }
 
     public static string GetString(string key) {
-        string outStringValueStriungNEncryptedSIR = PlayerPrefs.GetString(key);
-        return EncryptionMethodes.DecryptString(outStringValueStriungNEncryptedSIR);
+        return EncryptionMethodes.DecryptString(PlayerPrefs.GetString(key));
 
     }
 
     public static void SetFloat(string key, float value) {
-        string floatValueStriungNEncryptedSIR = EncryptionMethodes.EncryptString(value.ToString());
-        PlayerPrefs.SetString(key, floatValueStriungNEncryptedSIR);
+        PlayerPrefs.SetString(key, EncryptionMethodes.EncryptString(value.ToString()));
     }
 
     public static void SetString(string key, string value) {
-        string stringValueStriungNEncryptedSIR = EncryptionMethodes.EncryptString(value);
-        PlayerPrefs.SetString(key, stringValueStriungNEncryptedSIR);
+        PlayerPrefs.SetString(key, EncryptionMethodes.EncryptString(value));
     }
 
     public static void SetInt(string key, int value) {
-        string intValueStriungNEncryptedSIR = EncryptionMethodes.EncryptString(value.ToString());
-        PlayerPrefs.SetString(key, intValueStriungNEncryptedSIR);
+        PlayerPrefs.SetString(key, EncryptionMethodes.EncryptString(value.ToString()));
     }
 
 }
