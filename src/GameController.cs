@@ -51,14 +51,14 @@ public class GameController : MonoBehaviour {
 	private int lastBonus;
 	private int highestTens;
 	private int score;
-	private RectTransform board;
-	private RectTransform board2;
+	private RectTransform gameTimeLoader;
+	private RectTransform secsLoader;
 
 	void Start() {
 		currentTargetObj = GameObject.Find("Target");
 		dragAndDrop = GetComponent<DragAndDropBehaviourScript>();
-		board = GameObject.Find("ScoreBoard/Panel/Loader").GetComponent<RectTransform>();
-		board2 = GameObject.Find("ScoreBoard/Panel/Loader/Panel").GetComponent<RectTransform>();
+		gameTimeLoader = GameObject.Find("ScoreBoard/Panel/Loader").GetComponent<RectTransform>();
+		secsLoader = GameObject.Find("ScoreBoard/Panel/Loader/Panel").GetComponent<RectTransform>();
 		gridObject = GameObject.Find("Container/GridObject").GetComponent<GridObjectBehaviourScript>();
 		gameManagerS = GameObject.FindGameObjectWithTag("GameManager").GetComponent<GameManager>();
 		endScreen.SetActive(false);
@@ -149,7 +149,7 @@ public class GameController : MonoBehaviour {
 			// skipped, so a repeated push never spawns duplicate tiles.
 			for (int i = numbers.numbers.Length - 1; i>numbers.numbers.Length - numbers.currentNumber - 1; i--) 
 			{
-				if (!checkIfNumbersEqual(i))
+				if (!checkIfNumberPushed(i))
 				{
 					AddTile (i, numbers.numbers[i]);
 					pushedNumbers.Add(new PushedNumber() {
@@ -181,7 +181,7 @@ public class GameController : MonoBehaviour {
 	}
 
 
-	public bool checkIfNumbersEqual(int id)    
+	public bool checkIfNumberPushed(int id)    
 	{
 		foreach (var val in pushedNumbers)
 		{
@@ -514,11 +514,11 @@ public class GameController : MonoBehaviour {
 	}
 
 	void UpdateGameTimeLoader(float x) {
-		board.offsetMax = new Vector2(x, board.offsetMax.y);
+		gameTimeLoader.offsetMax = new Vector2(x, gameTimeLoader.offsetMax.y);
 	}
 
 	void UpdateSecsLoader(float x) {
-		board2.offsetMax = new Vector2(x, board2.offsetMax.y);
+		secsLoader.offsetMax = new Vector2(x, secsLoader.offsetMax.y);
 	}
 
 

@@ -1,12 +1,12 @@
 using UnityEngine;
 
-// attached to header and footer tomato layout
+// attached to header and footer panel layout
 public class UISizer : MonoBehaviour {
 
     //Canvas of the UI
     public RectTransform canvas;
     
-    //The rectSize of the UI tomatoes
+    //The rectSize of the UI panels
     RectTransform rectSize;
 
 	void Awake () {
@@ -23,18 +23,18 @@ public class UISizer : MonoBehaviour {
     public void Resize()
     {
         //Determine amount of children in the layout
-        int a = rectSize.childCount;
+        int childCount = rectSize.childCount;
         
-        //determine width of one background tomato
-        float ctsizeX = canvas.sizeDelta.x;
+        //determine width of one background panel
+        float canvasWidth = canvas.sizeDelta.x;
 
-        //determine total size of the UI tomatoes
-        float size = (a * ctsizeX);
+        //determine total size of the UI panels
+        float size = (childCount * canvasWidth);
 
-        //set foorter footer
+        //set the width of the layout
         rectSize.sizeDelta = new Vector2(size, rectSize.sizeDelta.y);
 
         //Set the layout to the center with the new size
-        rectSize.anchoredPosition = new Vector2((size / 2), rectSize.sizeDelta.y + 0);
+        rectSize.anchoredPosition = new Vector2((size / 2), rectSize.sizeDelta.y);
     }
 }
