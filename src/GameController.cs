@@ -74,7 +74,7 @@ public class GameController : MonoBehaviour {
 		scoreListObject = GameObject.Find("ScoreBoard/ScoresHigh");
 		scoreListObject.SetActive(false);
 		var button = GameObject.Find("FacebookFriendsButton");
-		var trigger = button.gameObject.GetEventTrigger();
+		var trigger = button.GetEventTrigger();
 		trigger.AddEventListener(UnityEngine.EventSystems.EventTriggerType.PointerDown, ShowFacebookFriends);
 		trigger.AddEventListener(UnityEngine.EventSystems.EventTriggerType.PointerUp, HideFacebookFriends);
 		placementTiles = GameObject.FindGameObjectsWithTag("Placement");
@@ -237,7 +237,7 @@ public class GameController : MonoBehaviour {
 				// Only the first board scoring 10 is drawn; the break stops at it.
 				if (score.ultimateBoards[i].score == 10) {
 					maxUltimate = score.ultimateBoards[i].score;
-					GameObject k = (GameObject)Instantiate(endScreenGridObject);
+					GameObject k = Instantiate(endScreenGridObject);
 					k.transform.Find("Panel/Text").GetComponent<Text>().text = "max bonus " + maxUltimate;
 					k.transform.Find("Panel/Text").GetComponent<Text>().color = Color.white;
 					k.name = "UltimateBoard";
@@ -251,12 +251,12 @@ public class GameController : MonoBehaviour {
 						// and such a character adds no tile.
 						int number = (int)char.GetNumericValue(u.numbersString[j]);
 						if (number == 0) {
-							Image tile = (Image)Instantiate(endScreenGridItem);
+							Image tile = Instantiate(endScreenGridItem);
 							tile.transform.Find("Value").GetComponent<Text>().text = string.Empty;
 							tile.color = GameColor.GRAY_LIGHT;
 							tile.transform.SetParent(grid, false);
 						} else if (number > 0 ) {
-							Image tile = (Image)Instantiate(endScreenGridItem);
+							Image tile = Instantiate(endScreenGridItem);
 							tile.color = Color.blue;
 							tile.transform.Find("Value").GetComponent<Text>().text = number.ToString();
 							tile.transform.SetParent(grid, false);
@@ -268,7 +268,7 @@ public class GameController : MonoBehaviour {
 
 		}
 
-		GameObject s = (GameObject)Instantiate(share);
+		GameObject s = Instantiate(share);
 		s.name = "Share";
 		s.transform.SetParent(endScreenContent.transform, false);
 
@@ -436,7 +436,7 @@ public class GameController : MonoBehaviour {
 	}
 
 	public void PopUpAnimation(int value, string text, bool vibrate, float endSize, float dur) {
-		GameObject plusScore = (GameObject)GameObject.Instantiate(bonusObject);
+		GameObject plusScore = GameObject.Instantiate(bonusObject);
 		plusScore.GetComponent<Text>().text = value.ToString() + text;
 		plusScore.transform.SetParent(UIObject.transform, false);
 		plusScore.transform.localScale = new Vector3(0.1f, 0.1f, 1f);
@@ -445,7 +445,7 @@ public class GameController : MonoBehaviour {
 	}
 
 	public void ShowBoomAnim() {
-		GameObject theAnimation =  (GameObject)GameObject.Instantiate(boomAnimation);
+		GameObject theAnimation = GameObject.Instantiate(boomAnimation);
 		theAnimation.GetComponent<Animator>().Play("Boom");
 		theAnimation.transform.SetParent(UIObject.transform, false);
 		StartCoroutine(resizeAndDestroy(theAnimation, 1f, 1f));

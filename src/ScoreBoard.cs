@@ -20,7 +20,7 @@ public class ScoreBoard : MonoBehaviour {
 
 	private void addScoreItem(ScoresModel score){
 		//instantiate scoreitem
-		GameObject item = (GameObject) Instantiate (scoreItem);
+		GameObject item = Instantiate (scoreItem);
 		item.tag = "Score";
 		item.name = score.userId.ToString();
 

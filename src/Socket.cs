@@ -126,7 +126,7 @@ public class Socket : MonoBehaviour {
 	}
 
 	private void OnFirstConnection(string data) {
-		ConnectionInfo connInfo = JsonConvert.DeserializeObject<ConnectionInfo>(data.ToString());
+		ConnectionInfo connInfo = JsonConvert.DeserializeObject<ConnectionInfo>(data);
 		if(connInfo.connected){
 			connection = connInfo.connected;
 			GetHighScores();
@@ -208,7 +208,7 @@ public class Socket : MonoBehaviour {
 
 	public void ResetConnectionAttempts () {
 		connectionTry = false;
-		connectAttempts = 0;;
+		connectAttempts = 0;
 	}
 	
 	private void OnScores(string data) {

@@ -369,7 +369,7 @@ public class TileBehaviourScript : MonoBehaviour {
         
         while (SprRenderer.color != color)
         {
-            SprRenderer.color = Color32.Lerp(startingColor, color, (elapsedTime / (float)dur));
+            SprRenderer.color = Color32.Lerp(startingColor, color, (elapsedTime / dur));
             elapsedTime += Time.deltaTime;
 
             yield return null;
