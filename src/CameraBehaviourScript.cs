@@ -9,9 +9,7 @@ public class CameraBehaviourScript : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 		// Needs a "GameSize" object in the scene that has GameSizeBehaviourScript.
-		GameObject GameSize = GameObject.Find("GameSize");
-		GameSizeBehaviourScript GameSizeBehaviour = GameSize.GetComponent<GameSizeBehaviourScript>();
-		Camera.main.orthographicSize = GameSizeBehaviour.orthoSize;
+		Camera.main.orthographicSize = GameObject.Find("GameSize").GetComponent<GameSizeBehaviourScript>().orthoSize;
 	
 	}
 

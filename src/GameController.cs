@@ -73,8 +73,7 @@ public class GameController : MonoBehaviour {
 
 		scoreListObject = GameObject.Find("ScoreBoard/ScoresHigh");
 		scoreListObject.SetActive(false);
-		var button = GameObject.Find("FacebookFriendsButton");
-		var trigger = button.GetEventTrigger();
+		var trigger = GameObject.Find("FacebookFriendsButton").GetEventTrigger();
 		trigger.AddEventListener(UnityEngine.EventSystems.EventTriggerType.PointerDown, ShowFacebookFriends);
 		trigger.AddEventListener(UnityEngine.EventSystems.EventTriggerType.PointerUp, HideFacebookFriends);
 		placementTiles = GameObject.FindGameObjectsWithTag("Placement");
@@ -384,8 +383,7 @@ public class GameController : MonoBehaviour {
 	public void CalculateScores() {
 		var grid = new List<int>();
 		foreach (var tile in placementTiles) {
-			var scriptValue = tile.GetComponent<GridItemObject>();
-			grid.Add(scriptValue.value);
+			grid.Add(tile.GetComponent<GridItemObject>().value);
 		}
 
 		if (gameManagerS.sceneState == GameManager.SCENE_MULTIPLAYER) {
@@ -398,21 +396,19 @@ public class GameController : MonoBehaviour {
 	public void updateScore(int tens) {
 		if (gameManagerS.gameTime < GameManager.PLAYTIME_END) 
 		{
-			var max = maxTengo;
-
 			// A bonus needs tens to hit the current target exactly, the bonus to still be armed
 			// for this number, and the target to exceed the last awarded bonus. Awarded bonus
 			// targets therefore strictly increase.
-			if(tens == maxTengo && tens > 0 && bonus && lastBonus < max) {
+			if(tens == maxTengo && tens > 0 && bonus && lastBonus < maxTengo) {
 				ShowBoomAnim();
-				PopUpAnimation(max, " bonus!", true, 1f, 0.5f);
-				lastBonus = max;
+				PopUpAnimation(maxTengo, " bonus!", true, 1f, 0.5f);
+				lastBonus = maxTengo;
 
-				bonusValue += max;
+				bonusValue += maxTengo;
 				bonus = false;
 				// Target markers are named "1" to "10" by CreateBonusTargetItems. A target outside
 				// that range finds no marker and colours nothing.
-				Transform bonusTarget= targetGrid.transform.Find(max.ToString());
+				Transform bonusTarget= targetGrid.transform.Find(maxTengo.ToString());
 				if (bonusTarget) {
 					bonusTarget.GetComponent<Image>().color = GameColor.GREEN;
 				}
@@ -565,12 +561,11 @@ public class GameController : MonoBehaviour {
 	IEnumerator resizeAndDestroy(GameObject obj, float scale, float dur) {
 		float elapsedTime = 0f;
 		float oldScale = obj.transform.localScale.x;
-		float newScale = scale;
 	
-		// Mathf.Lerp clamps t to 1, so once elapsedTime reaches dur the scale equals newScale
-		// exactly and the loop ends.
-		while(obj.transform.localScale.x != newScale) {
-			float lScale = Mathf.Lerp(oldScale, newScale, elapsedTime / dur);
+		// Mathf.Lerp clamps t to 1, so once elapsedTime reaches dur the object's scale is exactly
+		// scale and the loop ends.
+		while(obj.transform.localScale.x != scale) {
+			float lScale = Mathf.Lerp(oldScale, scale, elapsedTime / dur);
 			obj.transform.localScale = new Vector3(lScale, lScale, 1);
 			elapsedTime += Time.deltaTime;
 			yield return null;

@@ -177,10 +177,8 @@ public class GameManager : MonoBehaviour {
 		
 		sceneState = level;
 		if (level == SCENE_MULTIPLAYER) {
-			GameObject GameC = GameObject.Find("GameController");
-			GameObject ScoreB = GameObject.Find("ScoreBoard");
-			UIObjectS = ScoreB.GetComponent<UIScript>();
-			gameControllerS = GameC.GetComponent<GameController>();
+			UIObjectS = GameObject.Find("ScoreBoard").GetComponent<UIScript>();
+			gameControllerS = GameObject.Find("GameController").GetComponent<GameController>();
 			// Socket caches the scene's GameController and ScoreBoard only once they exist in the
 			// loaded multiplayer scene.
 			socketObjS.GameStarted();
@@ -219,9 +217,7 @@ public class GameManager : MonoBehaviour {
 			highScores = data;
 
 			if(sceneState == SCENE_HIGHSCORE){
-				GameObject highScoreObj = GameObject.Find("HighScore");
-				Highscore script = highScoreObj.GetComponent<Highscore>();
-				script.SetHighScore(data);
+				GameObject.Find("HighScore").GetComponent<Highscore>().SetHighScore(data);
 			}
 		}
 	}

@@ -16,8 +16,7 @@ public class Register : MonoBehaviour {
 
     // Start is called before the first frame update
     void Start() {
-        GameObject socket = GameObject.Find("Socket");
-        _socket = socket.GetComponent<Socket>();
+        _socket = GameObject.Find("Socket").GetComponent<Socket>();
 
         gameManager = GameObject.Find("GameManager");
         _gameManager = gameManager.GetComponent<GameManager>();

@@ -10,9 +10,7 @@ public class Rest : GridItemObject {
 	    // position.
 	    tilePosition = new Vector3(transform.position.x + tileOffsetX, transform.position.y, transform.position.z);
         
-        SpriteRenderer SprRenderer = GetComponent<SpriteRenderer>();
-      
-         SprRenderer.color = new Color32 (64, 64, 64, 255);    
+        GetComponent<SpriteRenderer>().color = new Color32 (64, 64, 64, 255);
 	}
 	
 	// Update is called once per frame

@@ -10,7 +10,6 @@ public class Spawn : GridItemObject {
         tilePosition = new Vector3(transform.position.x, transform.position.y, -10);
         tileColor = Color.red;
 
-        SpriteRenderer SprRenderer = GetComponent<SpriteRenderer>();
-	    SprRenderer.color = Color.red;
+        GetComponent<SpriteRenderer>().color = Color.red;
 	}
 }

@@ -27,8 +27,7 @@ public class StartScreen : MonoBehaviour {
 
     // Use this for initialization
     void Start () {
-		GameObject gameManager = GameObject.Find("GameManager");
-		gameManagerS = gameManager.GetComponent<GameManager>();
+		gameManagerS = GameObject.Find("GameManager").GetComponent<GameManager>();
 		socket = GameObject.Find ("Socket").GetComponent<Socket> ();
 		
 		//add listener to button

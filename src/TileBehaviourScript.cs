@@ -66,8 +66,7 @@ public class TileBehaviourScript : MonoBehaviour {
         restItems = GameObject.FindGameObjectsWithTag("Rest");
 
         //Do a bunch of stuff so tile is layout properly 
-        GameObject GridObject = GameObject.Find("GridObject");
-        gridS = GridObject.GetComponent<GridObjectBehaviourScript>();
+        gridS = GameObject.Find("GridObject").GetComponent<GridObjectBehaviourScript>();
         // Tiles are scaled to the grid's item size, and beginScale is read afterwards so drag
         // resizing returns to it.
         gameObject.transform.localScale = new Vector2(gridS.itemSize, gridS.itemSize);
@@ -104,9 +103,8 @@ public class TileBehaviourScript : MonoBehaviour {
 
         if(snapTo)
         {
-            GridItemObject currentGridItem = snapTo.GetComponent<GridItemObject>();
             // Picking a tile up frees the slot it was on before scores are recalculated.
-            currentGridItem.reset();
+            snapTo.GetComponent<GridItemObject>().reset();
         }
         
 
@@ -289,9 +287,7 @@ public class TileBehaviourScript : MonoBehaviour {
     }
 
     void selectColorAnimation(GameObject snapTo){
-        Color32 gizmoColor = snapTo.GetComponent<GridItemObject>().tileColor;
-
-        StartCoroutine(animateToColor(gizmoColor, 0.3f, false));
+        StartCoroutine(animateToColor(snapTo.GetComponent<GridItemObject>().tileColor, 0.3f, false));
     }
 
 
@@ -385,11 +381,10 @@ public class TileBehaviourScript : MonoBehaviour {
 
         animateScaleCount++;
         float oldScale = obj.transform.localScale.x;
-        float newScale = scale;
         
-        while (obj.transform.localScale.x != newScale)
+        while (obj.transform.localScale.x != scale)
         {
-            float lScale = Mathf.Lerp(oldScale, newScale, (elapsedTime / dur));
+            float lScale = Mathf.Lerp(oldScale, scale, (elapsedTime / dur));
             obj.transform.localScale = new Vector2(lScale, lScale);
             elapsedTime += Time.deltaTime;
             yield return null;

@@ -39,10 +39,8 @@ public class UIScript : MonoBehaviour {
 
         //bonus
         scoreValue = (scoreValue * 10);
-        int tempTotal = bonusValue + scoreValue;
-      
         //set values in scoreboard
-        totalScore.text = tempTotal.ToString();
+        totalScore.text = (bonusValue + scoreValue).ToString();
         bonus.text = "<color=\"#00FF1EFF\">" + bonusValue.ToString() + "</color>";
         tens.text = "<color=\"#00FF1EFF\">" + scoreValue.ToString() + "</color>";
     }
@@ -54,7 +52,6 @@ public class UIScript : MonoBehaviour {
 
     public void NewWinner(WinnerModel data){
         //change highscoreboard name and score.
-        float val = data.winnerTotal;
         highscoreName.text = "leading <color=\"#00FF1EFF\">" + data.winnerName + "</color>";
     }
 }

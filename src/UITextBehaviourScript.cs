@@ -22,8 +22,7 @@ public class UITextBehaviourScript : MonoBehaviour {
 	void setText(float v){
 		// The child "Value" is looked up on every set; the property must not be set before that
 		// child exists.
-		Transform text = transform.FindChild("Value");
-        valueText = text.GetComponent<Text>();
+        valueText = transform.FindChild("Value").GetComponent<Text>();
         valueText.text = v.ToString();
 	}
 }
