@@ -521,9 +521,9 @@ public class GameController : MonoBehaviour {
 
 	public void OnNewGameTime(int gameTime) {
 		if(gameManagerS.CheckScene(GameManager.SCENE_MULTIPLAYER, true)) {
-			// Past 17 the round counts as over, at exactly 18 the grid is cleared, and from 1 to
-			// 13 a new round starts if none is running.
-			if (gameTime >= 17 && gameStarted) {
+			// From PLAYTIME_END the round counts as over, at exactly 18 the grid is cleared, and
+			// from 1 to 13 a new round starts if none is running.
+			if (gameTime >= GameManager.PLAYTIME_END && gameStarted) {
 				gameStarted = false;
 			}
 

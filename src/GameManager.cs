@@ -10,6 +10,10 @@ using Newtonsoft.Json;
 /// </summary>
 public class GameManager : MonoBehaviour {
 	//Global variables
+	/// <summary>
+	/// Scene indices must match the build order, since LoadLevel and OnLevelWasLoaded compare
+	/// against these values.
+	/// </summary>
 	public static int SCENE_MAIN = 0;
 	public static int SCENE_REGISTER = 1;
 	public static int SCENE_MULTIPLAYER = 2;
@@ -18,10 +22,6 @@ public class GameManager : MonoBehaviour {
 	public static int SCENE_HIGHSCORE = 5;
 	public static int SCENE_ADD_FRIEND = 6;
 	public static int SCENE_HELP = 7;
-	/// <summary>
-	/// Scene indices must match the build order, since LoadLevel and OnLevelWasLoaded compare
-	/// against these values.
-	/// </summary>
 	public static int PLAYTIME_END = 17;
 	public static string GAME_VERSION =  "unity_1_1";
 
@@ -335,7 +335,7 @@ public class GameManager : MonoBehaviour {
 
 	public void ForceSetGameTime(int gameTime) {
 		// Inverse of the gameTime calculation, placing sec at the start of that step.
-		sec = gameTime*10;
+		sec = gameTime*durationGameTime;
 	}
 
 	public void lastConnection() {
