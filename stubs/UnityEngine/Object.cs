@@ -103,7 +103,6 @@ namespace UnityEngine {
         }
 
         public Transform transform { get { return (Transform)components[0]; } }
-        public GameObject gameObject { get { return this; } }
         public bool activeSelf { get { return active; } }
         internal bool activeInHierarchy {
             get { return active && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); }
